@@ -1,0 +1,11 @@
+using System;
+namespace GoogleMobileAds.Api
+{
+    /// <summary>
+    /// Event data for a failed ad load, with the failure message.
+    /// </summary>
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+}
