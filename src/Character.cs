@@ -44,15 +44,22 @@ public class Character : MonoBehaviour
     /// </summary>
     private void Kill()
     {
+        if (destroyed) return;
         renderer[0].enabled = false;
         renderer[1].enabled = false;
         DestroyedTank.SetActive(true);
         SoundsManager.Instance.PlaySound(SoundsManager.sounds.bricks, 1f);
         destroyed = true;
+        LevelController.Instance.AddObstacles(-1);
     }
 
     public void Shoot()
     {
+        shootTime = 0;
+        shootPartciles.transform.position = shootPos.position;
+        shootPartciles.transform.rotation = shootPos.rotation;
+        shootPartciles.Play();
+        LevelController.Instance.Dino.GetComponent<Rigidbody>().AddForce(shootPos.forward * shootForce, ForceMode.Impulse);
     }
 
     private void FixedUpdate()
