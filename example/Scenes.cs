@@ -37,7 +37,7 @@ public static class Scenes
         var player = Make("Player");
         player.AddComponent<Rigidbody>();
         player.AddComponent<Collider>();
-        var cameras = new[] { Make("Camera1"), Make("Camera2", active: false), Make("Camera3", active: false) };
+        var cameras = new[] { Make("Camera1"), Make("Camera2", active: false) };
         dynamic movement;
         if (car)
         {
@@ -45,7 +45,7 @@ public static class Scenes
             var m = player.AddComponent<CarMovement>();
             m.Wheels = wheels.Take(2).ToArray();
             m.AllWheels = wheels;
-            m.Cameras = cameras;
+            m.Cameras = cameras.Append(Make("Camera3", active: false)).ToArray();
             m.throttleSprite = new Sprite { name = "Throttle" };
             m.brakeSprite = new Sprite { name = "Brake" };
             m.switcher = Add<Image>("Switcher");
@@ -60,7 +60,7 @@ public static class Scenes
             player.AddComponent<Animator>();
             m.renderer = player.AddComponent<SkinnedMeshRenderer>();
             m.Mats = new[] { new Material { name = "Skin0" }, new Material { name = "Skin1" } };
-            m.Cameras = cameras.Take(2).ToArray();
+            m.Cameras = cameras;
             m.actionButton = Add<Button>("ActionButton");
             m.jumpForce = 5f;
             m.jumpStep = 2f;

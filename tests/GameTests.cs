@@ -9,12 +9,17 @@ using Xunit;
 
 public class GameTests
 {
-    static LevelController Level(string scene)
+    static void Load(string scene)
     {
         Scenes.Register();
         LevelController.currentPlayTime = 100f;
         GameStatus.fromBack = false;
         Host.Load(scene);
+    }
+
+    static LevelController Level(string scene)
+    {
+        Load(scene);
         Host.Run(0.2f);
         return LevelController.Instance;
     }
@@ -29,8 +34,7 @@ public class GameTests
     [Fact]
     public void Boot_PreloadLoadsTheSplashScene()
     {
-        Scenes.Register();
-        Host.Load("Preload");
+        Load("Preload");
         Host.Frame();
         Assert.Equal("SplashScene", Host.Scene);
     }
@@ -258,8 +262,7 @@ public class GameTests
     [Fact]
     public void RewardedVideo_WithoutAdUnitIdWritesTheFailureAndStaysStopped()
     {
-        Scenes.Register();
-        Host.Load("Dino");
+        Load("Dino");
         Get<AdsManager>("Ads").rewardedAdUnitId = "";
         var output = Console.Out;
         var log = new StringWriter();
