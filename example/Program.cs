@@ -34,6 +34,7 @@ static void Follow(string[] w)
         case "enter": Find("Player").SendMessage("OnTriggerEnter", Collider(Arg(1))); break;
         case "exit": Find("Player").SendMessage("OnTriggerExit", Collider(Arg(1))); break;
         case "hit": Find("Player").SendMessage("OnCollisionEnter", new Collision { gameObject = Find(Arg(1)) }); break;
+        case "fps": Host.FrameTime = 1 / float.Parse(Arg(1), CultureInfo.InvariantCulture); break;
         case "prefs": PlayerPrefs.SetInt(Arg(1), int.Parse(Arg(2))); break;
         case "show" when w.Length == 1:
             Console.WriteLine("scene: " + Host.Scene);

@@ -139,11 +139,11 @@ public class CarMovement : MonoBehaviour
         {
             if (_isThrottlePressed)
             {
-                MovSpeed += Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed += Time.deltaTime * _changeSpeedRate;
             }
             else
             {
-                MovSpeed -= Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed -= Time.deltaTime * _changeSpeedRate;
                 // Coasting only decays toward zero; it never turns forward motion into reverse.
                 MovSpeed = Mathf.Max(0, MovSpeed);
             }
@@ -152,11 +152,11 @@ public class CarMovement : MonoBehaviour
         {
             if (_isBrakePressed)
             {
-                MovSpeed -= Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed -= Time.deltaTime * _changeSpeedRate;
             }
             else
             {
-                MovSpeed += Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed += Time.deltaTime * _changeSpeedRate;
                 // Releasing brake in reverse mode decays toward zero from below and never goes
                 // forward.
                 MovSpeed = Mathf.Min(0, MovSpeed);

@@ -83,7 +83,7 @@ public class DinoMovement : MonoBehaviour
         // Does nothing unless the dino is standing in the current target trigger.
         if (usingAction == Actions.None) return;
 
-        Cameras[0].SetActive(false);
+        Cameras[cameraIndex].SetActive(false);
         Cameras[1].SetActive(true);
         // Switches to the action camera for 2 s, then FinishAction advances to the next target.
         DOVirtual.DelayedCall(2f, FinishAction);
@@ -97,8 +97,8 @@ public class DinoMovement : MonoBehaviour
     void FinishAction()
     {
         LevelController.Instance.NextTrigger();
-        Cameras[0].SetActive(true);
         Cameras[1].SetActive(false);
+        Cameras[cameraIndex].SetActive(true);
     }
 
     /// <summary>
@@ -186,11 +186,11 @@ public class DinoMovement : MonoBehaviour
         {
             if (_isThrottlePressed)
             {
-                MovSpeed += Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed += Time.deltaTime * _changeSpeedRate;
             }
             else
             {
-                MovSpeed -= Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed -= Time.deltaTime * _changeSpeedRate;
                 MovSpeed = Mathf.Max(0, MovSpeed);
             }
         }
@@ -198,11 +198,11 @@ public class DinoMovement : MonoBehaviour
         {
             if (_isBrakePressed)
             {
-                MovSpeed -= Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed -= Time.deltaTime * _changeSpeedRate;
             }
             else
             {
-                MovSpeed += Time.fixedDeltaTime * _changeSpeedRate;
+                MovSpeed += Time.deltaTime * _changeSpeedRate;
                 MovSpeed = Mathf.Min(0, MovSpeed);
             }
         }
@@ -319,7 +319,10 @@ public class DinoMovement : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        // Any trigger exit clears the action, even one from a different collider.
-        usingAction = Actions.None;
+        var trigger = other.GetComponent<ActionTriggerer>();
+
+        // Only leaving the active target clears the action; other triggers are ignored.
+        if (trigger && trigger.isTarget)
+            usingAction = Actions.None;
     }
 }

@@ -31,7 +31,7 @@ public class LevelController : MonoBehaviour
     private float score;
 
     /// <summary>
-    /// Static so the remaining time survives scene reloads; Finish and Continue restore it to
+    /// Static; Continue and every way out of the level (Finish, NextLevel, Return) restore it to
     /// playTime.
     /// </summary>
     public static float currentPlayTime = 100f;
@@ -59,6 +59,7 @@ public class LevelController : MonoBehaviour
         else
         {
             GameStatus.fromBack = true;
+            playing = false;
             FadeImage.DOFade(1, 1f);
             completeImg.gameObject.SetActive(true);
         }
@@ -151,11 +152,13 @@ public class LevelController : MonoBehaviour
 
     public void NextLevel()
     {
+        currentPlayTime = playTime;
         SceneManager.LoadScene("SplashScene");
     }
 
     public void Return()
     {
+        currentPlayTime = playTime;
         SceneManager.LoadScene("SplashScene");
     }
 
@@ -192,6 +195,7 @@ public class LevelController : MonoBehaviour
             SoundsManager.Instance.StopMotor();
             SoundsManager.Instance.StopMarcha();
             GameStatus.fromBack = true;
+            playing = false;
             FadeImage.DOFade(1, 1f);
             completeImg.gameObject.SetActive(true);
         }

@@ -4,7 +4,8 @@ using DG.Tweening;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Lazily created host that relays Unity's Update, FixedUpdate and LateUpdate to static events.
+/// Lazily created host, kept through scene loads, that relays Unity's Update, FixedUpdate and
+/// LateUpdate to static events.
 /// </summary>
 public class Updater : MonoBehaviour
 {
@@ -44,6 +45,7 @@ public class Updater : MonoBehaviour
     void Awake()
     {
         _instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     void Update()

@@ -13,6 +13,7 @@ public class GameTests
         Scenes.Register();
         LevelController.currentPlayTime = 100f;
         GameStatus.fromBack = false;
+        Host.FrameTime = Host.FixedTime;
         Host.Load(scene);
     }
 
@@ -41,7 +42,8 @@ public class GameTests
     [Fact]
     public void Updater_RelaysEveryFrame()
     {
-        Level("SplashScene");
+        Load("Preload");
+        Host.Frame();
         int updates = 0, fixedUpdates = 0, lateUpdates = 0;
         Updater.OnUpdate onUpdate = () => updates++;
         Updater.OnFixedUpdate onFixedUpdate = () => fixedUpdates++;
@@ -49,8 +51,8 @@ public class GameTests
         Updater.onUpdate += onUpdate;
         Updater.onFixedUpdate += onFixedUpdate;
         Updater.onLateUpdate += onLateUpdate;
-        Assert.NotNull(Updater.Instance);
         Host.Run(0.1f);
+        Assert.NotNull(Updater.Instance);
         Updater.onUpdate -= onUpdate;
         Updater.onFixedUpdate -= onFixedUpdate;
         Updater.onLateUpdate -= onLateUpdate;
@@ -81,6 +83,13 @@ public class GameTests
         car.Throttle(true);
         Host.Run(5);
         Assert.InRange(car.MovSpeed, -5.1f, -5f);
+
+        // A second at 120 frames a second speeds up as much as at 50.
+        Level("Car");
+        Host.FrameTime = 1 / 120f;
+        Host.Press(KeyCode.W);
+        Host.Run(1);
+        Assert.InRange(Get<CarMovement>("Player").MovSpeed, 1.05f, 1.15f);
     }
 
     [Fact]
@@ -168,6 +177,13 @@ public class GameTests
         Host.Press(KeyCode.D);
         Host.Run(1);
         Assert.InRange(Heading("Player"), 30f, 120f);
+        Host.FrameTime = 1 / 120f;
+        Host.Press(KeyCode.W);
+        Host.Run(1);
+        Assert.InRange(dino.MovSpeed, 1.05f, 1.15f);
+        Host.Release(KeyCode.W);
+        Host.Release(KeyCode.D);
+        Host.FrameTime = Host.FixedTime;
 
         float z = dino.transform.position.z;
         dino.Jump();
@@ -212,6 +228,9 @@ public class GameTests
         var actions = new[] { "Eat", "Wash", "Sleep" };
         for (int i = 0; i < 3; i++)
         {
+            // From the second spot on, the player watches through Camera2 and is back in it after
+            // each action.
+            if (i == 1) dino.SwitchCamera();
             Enter("Spot" + (i + 1));
             Host.Frame();
             Assert.True(dino.actionButton.interactable);
@@ -220,7 +239,7 @@ public class GameTests
             Assert.Equal((false, true), (Find("Camera1").activeSelf, Find("Camera2").activeSelf));
             Assert.False(Find("CompleteImage").activeSelf);
             Host.Run(2.1f);
-            Assert.True(Find("Camera1").activeSelf);
+            Assert.Equal((i == 0, i != 0), (Find("Camera1").activeSelf, Find("Camera2").activeSelf));
             if (i == 0)
             {
                 Assert.Equal((false, true), (level.Triggerers[0].isTarget, level.Triggerers[1].isTarget));
@@ -230,6 +249,7 @@ public class GameTests
         }
         Assert.True(Find("CompleteImage").activeSelf);
         Assert.True(GameStatus.fromBack);
+        Assert.False(level.playing);
     }
 
     [Fact]
@@ -282,12 +302,19 @@ public class GameTests
         Host.Frame();
         Assert.Equal("SplashScene", Host.Scene);
         Assert.True(GameStatus.fromBack);
-        Level("Dino").NextLevel();
+        // After a loss, the next level and the menu start again with the full time.
+        var level = Level("Dino");
+        LevelController.currentPlayTime = 0.01f;
         Host.Frame();
-        Assert.Equal("SplashScene", Host.Scene);
-        Level("Car").Return();
+        level.NextLevel();
         Host.Frame();
-        Assert.Equal("SplashScene", Host.Scene);
+        Assert.Equal(("SplashScene", 100f), (Host.Scene, LevelController.currentPlayTime));
+        level = Level("Car");
+        LevelController.currentPlayTime = 0.01f;
+        Host.Frame();
+        level.Return();
+        Host.Frame();
+        Assert.Equal(("SplashScene", 100f), (Host.Scene, LevelController.currentPlayTime));
     }
 
     [Fact]
@@ -312,6 +339,9 @@ public class GameTests
         Get<Character>("Soldier").Damage();
         Assert.Equal("2/2", level.counterText.text);
         Assert.True(level.completeImg.gameObject.activeSelf);
+        // A win stops the clock: no continue panel follows.
+        Host.Run(101);
+        Assert.False(level.continuePanel.activeSelf);
     }
 
     [Theory]

@@ -14,11 +14,13 @@ namespace UnityEngine
     public class Object
     {
         public string name;
-        internal bool destroyed;
+        internal bool destroyed, kept;
         internal virtual bool Dead => destroyed;
         public static implicit operator bool(Object o) => o != null && !o.Dead;
         /// <summary>Removes the object at the end of the frame in which the delay falls due.</summary>
         public static void Destroy(GameObject obj, float t = 0f) => Host.Destroy(obj, t);
+        /// <summary>Keeps the object through scene loads.</summary>
+        public static void DontDestroyOnLoad(Object target) => (target as GameObject ?? ((Component)target).gameObject).kept = true;
     }
 
     public class GameObject : Object
@@ -118,8 +120,9 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime => Host.FrameTime;
-        public static float fixedDeltaTime => Host.FrameTime;
+        internal static bool inFixedStep;
+        public static float deltaTime => inFixedStep ? Host.FixedTime : Host.FrameTime;
+        public static float fixedDeltaTime => Host.FixedTime;
     }
 
     public static class Input

@@ -10,7 +10,9 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public const float FrameTime = 0.02f;
+        /// <summary>Seconds a frame lasts (0.02 s, 50 frames a second); FixedUpdate and physics keep steps of FixedTime.</summary>
+        public static float FrameTime = 0.02f;
+        public const float FixedTime = 0.02f;
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<(MonoBehaviour owner, IEnumerator routine, float at)> coroutines = new List<(MonoBehaviour, IEnumerator, float)>();
@@ -18,7 +20,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
         internal static bool loading;
         static string requested;
-        static float now;
+        static float now, fixedNow;
 
         /// <summary>The name of the active scene.</summary>
         public static string Scene { get; private set; }
@@ -39,7 +41,7 @@ namespace UnityEngine
         {
             Request(name);
             requested = null;
-            foreach (var o in objects.ToArray()) Remove(o);
+            foreach (var o in objects.Where(o => !o.kept).ToArray()) Remove(o);
             coroutines.Clear();
             doomed.Clear();
             Tween.running.Clear();
@@ -61,7 +63,7 @@ namespace UnityEngine
             for (int i = 0; i < Math.Round(seconds / FrameTime); i++) Frame();
         }
 
-        /// <summary>One frame: Start where due, FixedUpdate, physics, Update, coroutines, tweens, LateUpdate, then delayed destroys and a requested scene load.</summary>
+        /// <summary>One frame: Start where due, FixedUpdate and physics for each fixed step due, Update, coroutines, tweens, LateUpdate, then delayed destroys and a requested scene load.</summary>
         public static void Frame()
         {
             now += FrameTime;
@@ -76,8 +78,12 @@ namespace UnityEngine
                 b.started = true;
                 if (b.Call("Start") is IEnumerator routine) Resume(b, routine);
             }
-            Send(behaviours, "FixedUpdate");
-            foreach (var body in live.OfType<Rigidbody>()) body.Step(FrameTime);
+            for (Time.inFixedStep = true; fixedNow + FixedTime <= now + 0.001f; fixedNow += FixedTime)
+            {
+                Send(behaviours, "FixedUpdate");
+                foreach (var body in live.OfType<Rigidbody>()) body.Step(FixedTime);
+            }
+            Time.inFixedStep = false;
             Send(behaviours, "Update");
             foreach (var c in coroutines.Where(c => Due(c.at)).ToArray())
             {
