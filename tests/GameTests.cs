@@ -177,13 +177,6 @@ public class GameTests
         Host.Press(KeyCode.D);
         Host.Run(1);
         Assert.InRange(Heading("Player"), 30f, 120f);
-        Host.FrameTime = 1 / 120f;
-        Host.Press(KeyCode.W);
-        Host.Run(1);
-        Assert.InRange(dino.MovSpeed, 1.05f, 1.15f);
-        Host.Release(KeyCode.W);
-        Host.Release(KeyCode.D);
-        Host.FrameTime = Host.FixedTime;
 
         float z = dino.transform.position.z;
         dino.Jump();
@@ -201,6 +194,12 @@ public class GameTests
         Assert.Equal(("Ataque", "boost"), (animator.trigger, Sounds.effectsSource.lastPlayedOnce.name));
         dino.Step();
         Assert.Equal("pisadas", Sounds.effectsSource.lastPlayedOnce.name);
+
+        // A second at 120 frames a second speeds up as much as at 50.
+        Host.FrameTime = 1 / 120f;
+        Host.Press(KeyCode.W);
+        Host.Run(1);
+        Assert.InRange(dino.MovSpeed, 1.05f, 1.15f);
     }
 
     [Fact]

@@ -78,7 +78,7 @@ namespace UnityEngine
                 b.started = true;
                 if (b.Call("Start") is IEnumerator routine) Resume(b, routine);
             }
-            for (Time.inFixedStep = true; fixedNow + FixedTime <= now + 0.001f; fixedNow += FixedTime)
+            for (Time.inFixedStep = true; Due(fixedNow + FixedTime); fixedNow += FixedTime)
             {
                 Send(behaviours, "FixedUpdate");
                 foreach (var body in live.OfType<Rigidbody>()) body.Step(FixedTime);
