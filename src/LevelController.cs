@@ -141,7 +141,7 @@ public class LevelController : MonoBehaviour
         SoundsManager.Instance.StopMotor();
         SoundsManager.Instance.StopMarcha();
         currentPlayTime = playTime;
-            SceneManager.LoadScene("SplashScene");
+        SceneManager.LoadScene("SplashScene");
     }
 
     public void AddScore(float addScore)

@@ -10,7 +10,7 @@ public class Trozo : MonoBehaviour {
         // Debris removes itself after 5 s; half of the pieces also show particles.
         Destroy(gameObject, 5);
         if(UnityEngine.Random.value < 0.5f)
-        foreach (var item in particles)
+            foreach (var item in particles)
                 item.SetActive(true);
 	}
 }
