@@ -281,7 +281,7 @@ public class CarMovement : MonoBehaviour
 
         rotateSound = false;
         foreach (var item in Wheels)
-            item.transform.DOLocalRotate(new Vector3(0, 0, 0), 1f);
+            item.transform.DOLocalRotate(Vector3.zero, 1f);
     }
 
     public void Boost()
